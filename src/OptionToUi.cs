@@ -961,7 +961,7 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
             }
             else
             {
-                var count = -1;
+                var count = 0;
                 // The integer division picks the middle entry that supplies the axis labels.
                 var propTotalNumericArgument = (seriesDictionary.Count + 1) / 2;
                 var firstSerie = true;
@@ -1027,9 +1027,9 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
 
                         if (useNumericArgument)
                         {
-                            // Labels come from the entry whose zero-based position equals (Count +
-                            // 1) / 2; with 3 entries that is index 2. With a single entry this
-                            // position is never reached, so no custom labels are created.
+                            // Labels come from the entry whose one-based position equals (Count +
+                            // 1) / 2; with 3 entries that is the second, with a single entry the
+                            // first.
                             if (count == propTotalNumericArgument)
                             {
                                 CreateCustomAxisLabels(chart, seriesDictionaryEntry);
@@ -1749,7 +1749,7 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
                 this.CheckAddNeededGroupResult(lastResultsDict, countResults, deltaResult, ref addIt, groupResult, retValue, groupResult.Key);
             }
 
-            return groupResults;
+            return retValue;
         }
 
         private void CheckAddNeededGroupResult(Dictionary<object, LastResult> lastResultsDict, int countResultFields, decimal deltaResult, ref bool addIt, IGroupResult groupResult, List<IGroupResult> result, object key)

@@ -34,7 +34,7 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption.Helper
 
     public static string GetAxisLabelStringFormat(MeasurementUnit einheit, string eigeneEinheit)
     {
-      if (einheit == MeasurementUnit.Own || einheit == MeasurementUnit.OwnPerEinheit)
+      if (einheit == MeasurementUnit.Own || einheit == MeasurementUnit.OwnPerEinheit || einheit == MeasurementUnit.Currency || einheit == MeasurementUnit.Custom)
         return GetAxisLabelStringFormat(eigeneEinheit);
       return FormatKonstPraefix + GetUnitString(einheit) + FormatKonstPostfix;
     }

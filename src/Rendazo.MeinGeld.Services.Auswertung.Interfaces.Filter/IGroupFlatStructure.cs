@@ -1,0 +1,7 @@
+namespace Rendazo.MeinGeld.Services.Auswertung.Interfaces.Filter
+{
+  public interface IGroupFlatStructure
+  {
+    IGroupResult GroupResult { get; }
+  }
+}

@@ -1,0 +1,7 @@
+namespace Rendazo.MeinGeld.Services.Auswertung.Interfaces.UiOptions
+{
+  public interface IUiOptions
+  {
+    IChartOption ChartOption { get; }
+  }
+}

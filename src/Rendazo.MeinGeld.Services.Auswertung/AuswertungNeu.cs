@@ -1,0 +1,6 @@
+namespace Rendazo.MeinGeld.Services.Auswertung
+{
+  public class AuswertungNeu
+  {
+  }
+}

@@ -1,0 +1,8 @@
+namespace Rendazo.MeinGeld.Services.Base.Enums
+{
+  public enum CalculatedFieldType
+  {
+    Decimal,
+    Integer
+  }
+}

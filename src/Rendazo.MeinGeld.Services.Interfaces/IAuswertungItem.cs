@@ -1,0 +1,7 @@
+namespace Rendazo.MeinGeld.Services.Interfaces
+{
+  public interface IAuswertungItem<T>
+  {
+    T AuswertungData { get; }
+  }
+}

@@ -1,0 +1,6 @@
+namespace Rendazo.MeinGeld.Services.PocoEntities.Interface
+{
+  public interface IAuswertungBuchung
+  {
+  }
+}
