@@ -27,11 +27,15 @@ namespace Rendazo.Utils.Classes
     /// </summary>
     public void Load(IEnumerable<T> items, bool clear, bool resetNotification, int count)
     {
-      var target = resetNotification ? Items : this;
       if (clear)
-        target.Clear();
+        (resetNotification ? Items : this).Clear();
       foreach (var item in items.Take(count))
-        target.Insert(IndexAfterEqual(item), item);
+      {
+        if (resetNotification)
+          Items.Insert(IndexAfterEqual(item), item);
+        else
+          Add(item);
+      }
       if (resetNotification)
         OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
     }
