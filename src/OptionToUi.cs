@@ -675,7 +675,7 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
                             seriesDictionary.Add(tmp);
                         }
 
-                        this.AddDataSourceToListForNebenkosten(key, value, tmp.AuswertungDataSources, nebenkostenAuswertungItem.AuswertungData.AbrechungsTag.ToString(CultureInfo.CurrentCulture), serieName, secondSerie);
+                        this.AddDataSourceToListForNebenkosten(key, value, tmp.AuswertungDataSources, value.ToString("N2", CultureInfo.CurrentCulture), serieName, secondSerie);
                     }
                 }
 
@@ -706,7 +706,7 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
                             seriesDictionary.Add(tmp);
                         }
 
-                        this.AddDataSourceToListForNebenkosten(key, value, tmp.AuswertungDataSources, fahrzeugeAuswertungItem.AuswertungData.AbrechungsTag.ToString(CultureInfo.CurrentCulture), serieName, secondSerie);
+                        this.AddDataSourceToListForNebenkosten(key, value, tmp.AuswertungDataSources, value.ToString("N2", CultureInfo.CurrentCulture), serieName, secondSerie);
                     }
                 }
             }
@@ -1482,7 +1482,7 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
                     labelTemplateYAxis = AxisLabelDataTemplate.GenerateTemplate(MeasurementUnitHandler.GetAxisLabelStringFormat(UiOption.Einheit, UiOption.EigeneEinheit));
                     break;
                 default:
-                    labelTemplateYAxis = AxisLabelDataTemplate.GenerateTemplate(MeasurementUnitHandler.GetAxisLabelStringFormat(UiOption.Einheit, ""));
+                    labelTemplateYAxis = AxisLabelDataTemplate.GenerateTemplate(MeasurementUnitHandler.GetAxisLabelStringFormat(UiOption.Einheit, UiOption.EigeneEinheit));
                     break;
             }
 
@@ -1708,8 +1708,9 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
         /// </param>
         private void CheckAddLastGroupResult(List<IGroupResult> result, Dictionary<object, LastResult> lastResultsDict)
         {
-            // Each key contributes at most its last skipped entry. Top-level entries go to the
-            // result list, while nested entries are re-added to their parent's subgroups.
+            // Each key contributes at most its last skipped entry. Entries of the shown list, filed
+            // under this, go to the result list, while nested entries are re-added to their
+            // parent's subgroups.
             foreach (var lastResult in lastResultsDict)
             {
                 var lastResultValue = lastResult.Value;
@@ -1722,7 +1723,7 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
                 var lastGroupResult = lastResultValue.LastSkippedGroupResult;
                 if (lastGroupResult != null)
                 {
-                    if (lastGroupResult.Parent == null)
+                    if (ReferenceEquals(lastResult.Key, this))
                     {
                         result.Add(lastGroupResult);
                     }
