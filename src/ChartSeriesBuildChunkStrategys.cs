@@ -108,8 +108,8 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
     }
 
     /// <summary>
-    /// Every entry needs at least one data source, or Min/Max throws. Because the comparisons are
-    /// strict, the earlier series wins a tie.
+    /// Entries without data sources are passed over. Because the comparisons are strict, the
+    /// earlier series wins a tie.
     /// </summary>
     private void GetMinMaxSeries(SeriesDictionary seriesDictionary, out SeriesDictionaryEntry minSeries, out SeriesDictionaryEntry maxSeries)
     {
@@ -117,7 +117,7 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
       maxSeries = null;
       decimal minAll = decimal.MaxValue;
       decimal maxAll = decimal.MinValue;
-      foreach (var entry in seriesDictionary)
+      foreach (var entry in seriesDictionary.Where(entry => entry.AuswertungDataSources.Any()))
       {
         var min = entry.AuswertungDataSources.Min(v => v.Value);
         var max = entry.AuswertungDataSources.Max(v => v.Value);

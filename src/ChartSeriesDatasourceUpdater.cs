@@ -21,6 +21,7 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
     private readonly System.Windows.Threading.Dispatcher _myDispatcher;
 
     private int _chunkNumber;
+    private int _updateNumber;
     private readonly System.Windows.Media.Brush _defaultBrush;
     private SeriesDictionary _seriesDictionary;
     private string _displayName;
@@ -121,14 +122,16 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
 
     public void StartUpdate()
     {
+      _updateNumber++;
       Running = true;
       BeginInvoke(true);
     }
 
-    private void Run(bool first)
+    private void Run(bool first, int updateNumber)
     {
-      // A call already queued when StopUpdate ran ends here.
-      if (!Running)
+      // A call already queued when StopUpdate ran, or when a later StartUpdate began a new update,
+      // ends here.
+      if (!Running || updateNumber != _updateNumber)
         return;
       if (first)
       {
@@ -195,8 +198,9 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
             {
               series.DataSource = seriesDictionaryEntry.AuswertungDataSources;
             }
-            catch
+            catch (Exception ex)
             {
+              DefaultLogging.Log(ex);
             }
             continue;
           }
@@ -221,8 +225,9 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
               }
             }
           }
-          catch
+          catch (Exception ex)
           {
+            DefaultLogging.Log(ex);
           }
         }
       }
@@ -243,17 +248,18 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
     {
       // Without the dispatcher, Run recurses synchronously. The strategies shown return 1 in that
       // case, so this stays at two passes.
+      var updateNumber = _updateNumber;
       if (UseDispatcher)
         if (first || MsToSleepBetweenChunks <= 0)
-          _myDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, (Action)(() => Run(first)));
+          _myDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, (Action)(() => Run(first, updateNumber)));
         else
         {
           // The pause runs on a thread-pool thread so the UI thread is not blocked, and Run goes
           // back to the dispatcher afterwards.
-          Task.Run(() => Thread.Sleep(MsToSleepBetweenChunks)).ContinueWith(x => _myDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, (Action)(() => Run(first))));
+          Task.Run(() => Thread.Sleep(MsToSleepBetweenChunks)).ContinueWith(x => _myDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, (Action)(() => Run(first, updateNumber))));
         }
       else
-        Run(first);
+        Run(first, updateNumber);
     }
 
     private int CalculateSeriesPointsCount(SeriesDictionary seriesDictionary)

@@ -29,7 +29,7 @@ namespace DevExpressUiOption.Tests
       public int Sortierung { get; set; }
     }
 
-    private static IAuswertungChartDataSource P(int sortierung, string argument, decimal value = 0)
+    internal static IAuswertungChartDataSource P(int sortierung, string argument, decimal value = 0)
     {
       return new Point { Sortierung = sortierung, Argument = argument, Value = value };
     }
