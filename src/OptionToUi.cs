@@ -1781,10 +1781,9 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
 
         private decimal GetDelta(IList<IGroupResult> groupResults, int deltaFaktor, int countResults)
         {
-            // The two values are decimal.MinValue and decimal.MaxValue, used as seeds so that any
-            // real value replaces them in GetMinMax.
-            var max = new decimal(-1, -1, -1, true, 0);
-            var min = new decimal(-1, -1, -1, false, 0);
+            // The extremes are seeds, so that any real value replaces them in GetMinMax.
+            var max = decimal.MinValue;
+            var min = decimal.MaxValue;
 
             this.GetMinMax(groupResults, countResults, ref min, ref max);
 
