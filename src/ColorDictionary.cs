@@ -54,7 +54,7 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
             }
 
             // eindeutige Identifikator der einzufärbenden Series
-            var colorKey = seriesKey ?? (object)groupResult?.Key ?? groupResult?.DisplayKey ?? (object)"null";
+            var colorKey = seriesKey ?? groupResult?.Key ?? groupResult?.DisplayKey ?? "null";
 
             // A key seen before, including a null colour stored when the palette was empty, is
             // returned unchanged and never re-resolved.
