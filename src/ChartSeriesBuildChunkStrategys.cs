@@ -142,15 +142,15 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
       if (!updater.UseDispatcher || updater.CountSeriesPoints <= updater.ChunkHandlingMinimum)
         return 1;
       updater.SetSortierung();
-      var allDatasoruces = updater.SeriesDictionary.SelectMany(entry => entry.AuswertungDataSources).OrderBy(item => item.Sortierung).ToList();
+      var allDataSources = updater.SeriesDictionary.SelectMany(entry => entry.AuswertungDataSources).OrderBy(item => item.Sortierung).ToList();
       var i = 0;
       // This is ceiling division: 25 points at size 10 give 3 chunks.
       var chunkAnz = (updater.CountSeriesPoints + updater.Chunksize - 1) / updater.Chunksize;
-      foreach (var ausdtain in allDatasoruces)
+      foreach (var dataSource in allDataSources)
       {
         // Round-robin numbering from 1 spreads each chunk across the whole x range. With 3 chunks
         // the points get 1,2,3,1,2,3.
-        ausdtain.ChunkNumber = i % chunkAnz + 1;
+        dataSource.ChunkNumber = i % chunkAnz + 1;
         i++;
       }
 

@@ -667,15 +667,15 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
                             value = nebenkostenAuswertungItem.AuswertungData.Betrag;
                         }
 
-                        var tmp = seriesDictionary.FirstOrDefault(e => e.KeyName == serieName);
+                        var seriesEntry = seriesDictionary.FirstOrDefault(e => e.KeyName == serieName);
 
-                        if (tmp == null)
+                        if (seriesEntry == null)
                         {
-                            tmp = new SeriesDictionaryEntry(serieName, serieName);
-                            seriesDictionary.Add(tmp);
+                            seriesEntry = new SeriesDictionaryEntry(serieName, serieName);
+                            seriesDictionary.Add(seriesEntry);
                         }
 
-                        this.AddDataSourceToListForNebenkosten(key, value, tmp.AuswertungDataSources, value.ToString("N2", CultureInfo.CurrentCulture), serieName, secondSerie);
+                        this.AddDataSourceToListForNebenkosten(key, value, seriesEntry.AuswertungDataSources, value.ToString("N2", CultureInfo.CurrentCulture), serieName, secondSerie);
                     }
                 }
 
@@ -698,15 +698,15 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
                         DateTime key = fahrzeugeAuswertungItem.AuswertungData.AbrechungsTag;
                         decimal value = fahrzeugeAuswertungItem.AuswertungData.Betrag;
 
-                        var tmp = seriesDictionary.FirstOrDefault(e => e.KeyName == serieName);
+                        var seriesEntry = seriesDictionary.FirstOrDefault(e => e.KeyName == serieName);
 
-                        if (tmp == null)
+                        if (seriesEntry == null)
                         {
-                            tmp = new SeriesDictionaryEntry(serieName, serieName);
-                            seriesDictionary.Add(tmp);
+                            seriesEntry = new SeriesDictionaryEntry(serieName, serieName);
+                            seriesDictionary.Add(seriesEntry);
                         }
 
-                        this.AddDataSourceToListForNebenkosten(key, value, tmp.AuswertungDataSources, value.ToString("N2", CultureInfo.CurrentCulture), serieName, secondSerie);
+                        this.AddDataSourceToListForNebenkosten(key, value, seriesEntry.AuswertungDataSources, value.ToString("N2", CultureInfo.CurrentCulture), serieName, secondSerie);
                     }
                 }
             }
@@ -777,15 +777,15 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
                                 // series builders use the same key.
                                 var seriesKey = specialSubGroupHandling ? " Gesamt" : headerItem;
                                 var value = calcField.ResultAsDecimal;
-                                var tmp = retValue.FirstOrDefault(e => e.KeyName == seriesKey);
+                                var seriesEntry = retValue.FirstOrDefault(e => e.KeyName == seriesKey);
 
-                                if (tmp == null)
+                                if (seriesEntry == null)
                                 {
-                                    tmp = new SeriesDictionaryEntry(seriesKey, seriesKey);
-                                    retValue.Add(tmp);
+                                    seriesEntry = new SeriesDictionaryEntry(seriesKey, seriesKey);
+                                    retValue.Add(seriesEntry);
                                 }
 
-                                this.AddDataSourceToList(chart, key, value, ++numericArgument, tmp.AuswertungDataSources, groupResult, calcField.ResultDisplay, seriesKey);
+                                this.AddDataSourceToList(chart, key, value, ++numericArgument, seriesEntry.AuswertungDataSources, groupResult, calcField.ResultDisplay, seriesKey);
 
                                 // Only the first matching header per result field is used.
                                 break;
@@ -837,15 +837,15 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
                 if (detailed != null)
                 {
                     var seriesKey = result.DisplayKey.ToString();
-                    var tmp = seriesDictionary.FirstOrDefault(e => e.KeyName == seriesKey);
+                    var seriesEntry = seriesDictionary.FirstOrDefault(e => e.KeyName == seriesKey);
 
-                    if (tmp == null)
+                    if (seriesEntry == null)
                     {
-                        tmp = new SeriesDictionaryEntry(seriesKey, result.Key);
-                        seriesDictionary.Add(tmp);
+                        seriesEntry = new SeriesDictionaryEntry(seriesKey, result.Key);
+                        seriesDictionary.Add(seriesEntry);
                     }
 
-                    this.AddDataSourceToList(chart, key, detailed.Results[0].ResultAsDecimal, ++numericArgument, tmp.AuswertungDataSources, groupResult, detailed.Results[0].ResultDisplay, seriesKey);
+                    this.AddDataSourceToList(chart, key, detailed.Results[0].ResultAsDecimal, ++numericArgument, seriesEntry.AuswertungDataSources, groupResult, detailed.Results[0].ResultDisplay, seriesKey);
                 }
             }
 
@@ -1086,17 +1086,17 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
                 {
                     var axisLabelFactor = entry.AuswertungDataSources.Count / OptionToUi.LimitForSimpleModelAndCustomLabels;
 
-                    var tmp = new List<CustomAxisLabel>();
+                    var labels = new List<CustomAxisLabel>();
                     for (var i = 1; i <= totalCount; i++)
                     {
                         if (i == 1 || i == totalCount || axisLabelFactor == 0 || i % axisLabelFactor == 0)
                         {
-                            var ds = entry.AuswertungDataSources[i - 1];
-                            tmp.Add(new CustomAxisLabel(ds.NumericArgument, ds.Argument));
+                            var dataSource = entry.AuswertungDataSources[i - 1];
+                            labels.Add(new CustomAxisLabel(dataSource.NumericArgument, dataSource.Argument));
                         }
                     }
 
-                    axisLabels.AddRange(tmp);
+                    axisLabels.AddRange(labels);
                 }
             }
         }
@@ -1162,7 +1162,7 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
         {
             var einheit = this.GetEinheit();
             var displayString = key + " " + valueDisplayString + " " + einheit;
-            var tmp = new AuswertungChartDataSource
+            var dataSource = new AuswertungChartDataSource
             {
                 Argument = key.ToString("MMM yyyy", CultureInfo.CurrentCulture),
                 ArgumentDateValue = key,
@@ -1174,7 +1174,7 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
                 Unit = einheit,
                 ArgumentIsDate = true
             };
-            auswertungDataSourcesList.Add(tmp);
+            auswertungDataSourcesList.Add(dataSource);
         }
 
         internal void AddDataSourceToList(ChartControl chart, string key, decimal value, int numericArgument, List<IAuswertungChartDataSource> auswertungDataSourcesList, IGroupResult groupResult, string valueDisplayString, string seriesKey)
@@ -1182,7 +1182,7 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
             var einheit = this.GetEinheit();
 
             var displayString = string.IsNullOrEmpty(einheit) ? $"{key} {valueDisplayString}" : $"{key} {valueDisplayString} {einheit}";
-            var tmp = new AuswertungChartDataSource
+            var dataSource = new AuswertungChartDataSource
             {
                 Argument = key,
                 Value = value,
@@ -1198,12 +1198,12 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
             {
                 if (groupResult.Key is DateTime date)
                 {
-                    tmp.ArgumentIsDate = true;
-                    tmp.ArgumentDateValue = date.Date;
+                    dataSource.ArgumentIsDate = true;
+                    dataSource.ArgumentDateValue = date.Date;
                 }
             }
 
-            tmp.ValueIsDecimal = true;
+            dataSource.ValueIsDecimal = true;
 
             if (groupResult.Results != null && groupResult.Results.Count > 0 && !string.IsNullOrEmpty(seriesKey))
             {
@@ -1211,15 +1211,15 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
                 {
                     if (groupResult.Results[i].Option.Name == seriesKey)
                     {
-                        tmp.ValueIsDecimal = groupResult.Results[i].Option.FieldType == CalculatedFieldType.Decimal;
+                        dataSource.ValueIsDecimal = groupResult.Results[i].Option.FieldType == CalculatedFieldType.Decimal;
                     }
                 }
             }
 
-            auswertungDataSourcesList.Add(tmp);
+            auswertungDataSourcesList.Add(dataSource);
             // The color is set after adding, keyed by series and group, so equal keys get the same
             // color in every chart.
-            tmp.Color = this._colorDict?.LookupColor(chart, seriesKey, tmp.GroupResult);
+            dataSource.Color = this._colorDict?.LookupColor(chart, seriesKey, dataSource.GroupResult);
         }
 
         internal void SetDefaultSeriesOptions(Series series)
