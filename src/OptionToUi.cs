@@ -172,8 +172,7 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
 
                 // Determine whether there is a series point under the mouse.
                 var hitInfo = chartControl.CalcHitInfo(chartPosition);
-                var seriesPoint = hitInfo.SeriesPoint;
-                return seriesPoint;
+                return hitInfo.SeriesPoint;
             }
 
             return null;
@@ -1532,14 +1531,12 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
 
         internal SimpleDiagram2D CreateSimpleDiagram2D()
         {
-            var diagram = new SimpleDiagram2D();
-            return diagram;
+            return new SimpleDiagram2D();
         }
 
         internal Diagram CreateSimpleDiagram3D()
         {
-            var diagram = new SimpleDiagram3D();
-            return diagram;
+            return new SimpleDiagram3D();
         }
         
         public static void RemoveMarkerSeries(ChartControl chart)
@@ -1580,8 +1577,7 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
             {
                 // New points are created rather than reused, because a SeriesPoint that already
                 // belongs to a series is not added again.
-                var newp = new SeriesPoint(p.DateTimeArgument, p.Value);
-                series.Points.Add(newp);
+                series.Points.Add(new SeriesPoint(p.DateTimeArgument, p.Value));
             }
 
             return series;
@@ -1640,9 +1636,7 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
 
             var lastResultsDict = new Dictionary<object, LastResult>();
 
-            var result = this.ReduceGroupResults(groupResults, lastResultsDict, countResult, delta);
-
-            return result;
+            return this.ReduceGroupResults(groupResults, lastResultsDict, countResult, delta);
         }
 
         /// <summary>
