@@ -396,8 +396,8 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
             // exponent 3 and digit 3, so Spacings[3] = 0.75 and the result is 750. A span of 0.05
             // gives exponent -2 and digit 5, so the result is 1.25 * 0.01 = 0.0125.
             var exponent = (int)Math.Floor(Math.Log10(abs));
-            var x = (int)Math.Truncate(abs / Math.Pow(10, exponent));
-            return Spacings[x] * Math.Pow(10, exponent);
+            var leadingDigit = (int)Math.Truncate(abs / Math.Pow(10, exponent));
+            return Spacings[leadingDigit] * Math.Pow(10, exponent);
         }
 
         /// <summary>
@@ -1807,9 +1807,9 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
             // the full value spread of the chart.
             for (var i = 0; i < countResults; i++)
             {
-                foreach (var sg in groupResults)
+                foreach (var groupResult in groupResults)
                 {
-                    var result = sg.Results[i].ResultAsDecimal;
+                    var result = groupResult.Results[i].ResultAsDecimal;
                     if (result > max)
                     {
                         max = result;
@@ -1820,9 +1820,9 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
                         min = result;
                     }
 
-                    if (sg.SubGroups != null)
+                    if (groupResult.SubGroups != null)
                     {
-                        this.GetMinMax(sg.SubGroups, countResults, ref min, ref max);
+                        this.GetMinMax(groupResult.SubGroups, countResults, ref min, ref max);
                     }
                 }
             }
