@@ -49,16 +49,16 @@ namespace Rendazo.MeinGeld.Services.Auswertung.DevExpressUiOption
       var anzChunks = chunknr + ((actabschnitt == 0) ? 0 : 1);
 
       // Min und Max in den 1. Chunk (0 wird ausgefiltert)
-      foreach (var s in updater.SeriesDictionary.Where(entry => entry.AuswertungDataSources != null && entry.AuswertungDataSources.Any()))
+      foreach (var seriesEntry in updater.SeriesDictionary.Where(entry => entry.AuswertungDataSources != null && entry.AuswertungDataSources.Any()))
       {
         // First and last point also go to chunk 0, so the chart's range is visible at once. Only
         // the first point with an equal extreme is moved.
-        SetChunk0(s.AuswertungDataSources.FirstOrDefault());
-        SetChunk0(s.AuswertungDataSources.LastOrDefault());
-        var max = s.AuswertungDataSources.Max(v => v.Value);
-        SetChunk0(s.AuswertungDataSources.FirstOrDefault(v => v.Value == max));
-        var min = s.AuswertungDataSources.Min(v => v.Value);
-        SetChunk0(s.AuswertungDataSources.FirstOrDefault(v => v.Value == min));
+        SetChunk0(seriesEntry.AuswertungDataSources.FirstOrDefault());
+        SetChunk0(seriesEntry.AuswertungDataSources.LastOrDefault());
+        var max = seriesEntry.AuswertungDataSources.Max(v => v.Value);
+        SetChunk0(seriesEntry.AuswertungDataSources.FirstOrDefault(v => v.Value == max));
+        var min = seriesEntry.AuswertungDataSources.Min(v => v.Value);
+        SetChunk0(seriesEntry.AuswertungDataSources.FirstOrDefault(v => v.Value == min));
       }
       return anzChunks;
     }
